@@ -1,0 +1,10 @@
+namespace MegaManRipoff.MainGameClasses
+{
+    /// <summary>
+    /// Implemented by bosses so listeners can learn when one is destroyed.
+    /// </summary>
+    interface IBoss
+    {
+        event BossDestroy OnBossDestroy;
+    }
+}

@@ -1,0 +1,7 @@
+namespace MegaManRipoff.MainGameClasses
+{
+    /// <summary>
+    /// Raised when a new boss health bar should appear.
+    /// </summary>
+    delegate void NewBossHealthBar(object sender, NewBossHealthBarEventArgs e);
+}

@@ -1,0 +1,13 @@
+namespace MegaManRipoff.MainGameClasses
+{
+    /// <summary>
+    /// The direction of a camera scroll between rooms.
+    /// </summary>
+    public enum ScrollDirection
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}
