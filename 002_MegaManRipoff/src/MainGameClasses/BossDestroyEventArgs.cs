@@ -2,6 +2,11 @@ using System;
 
 namespace MegaManRipoff.MainGameClasses
 {
+    /// <summary>
+    /// Handler signature raised when a boss is destroyed.
+    /// </summary>
+    public delegate void BossDestroy(object sender, BossDestroyEventArgs e);
+
     public class BossDestroyEventArgs : EventArgs
     {
         /// <summary>

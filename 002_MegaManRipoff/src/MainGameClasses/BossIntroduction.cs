@@ -8,11 +8,6 @@ using Microsoft.Xna.Framework.Audio;
 namespace MegaManRipoff.MainGameClasses
 {
   /// <summary>
-  /// An event raised when the boss battle begins.
-  /// </summary>
-  public delegate void BossIntroductionFinish(object sender, EventArgs e);
-
-  /// <summary>
   /// A class that animates the introduction to the boss battle:
   /// 
   /// After the music has finished fading out, the boss's health bar is filled quickly (after a short delay).

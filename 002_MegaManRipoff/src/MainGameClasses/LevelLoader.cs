@@ -46,13 +46,14 @@ namespace MegaManRipoff.MainGameClasses
         }
 
         /// <summary>
-        /// Every level path is built from this root, so "levelPath" must end with a backslash and
-        /// "xmlName" must be a bare file name. For example, "Level1\\" plus "level.xml" gives
-        /// RootDirectory\Levels\Level1\level.xml.
+        /// Every level path is built from this root, so "levelPath" must end with a slash and
+        /// "xmlName" must be a bare file name. For example, "Level1/" plus "level.xml" gives
+        /// RootDirectory/Levels/Level1/level.xml. Slashes are used because System.IO on Linux takes
+        /// a backslash as part of a file name.
         /// </summary>
         private string ContentPath()
         {
-            return _mainGame.Content.RootDirectory + "\\Levels\\";
+            return _mainGame.Content.RootDirectory + "/Levels/";
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 
 using MegaManRipoff.UI;
-using MegaManRipoff.MainGameClasses.AIClasses;
 
 using System;
 using System.IO;

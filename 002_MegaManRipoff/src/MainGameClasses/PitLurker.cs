@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using MegaManRipoff.UI;
-using MegaManRipoff.MainGameClasses.AIClasses;
 using Area = System.Tuple<Microsoft.Xna.Framework.Rectangle, Microsoft.Xna.Framework.Vector2, int>;
 
 namespace MegaManRipoff.MainGameClasses
