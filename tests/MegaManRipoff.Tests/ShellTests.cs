@@ -1,0 +1,227 @@
+using System;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+using MegaManRipoff.GameOverClasses;
+using MegaManRipoff.MainGameClasses;
+using MegaManRipoff.TitleScreenClasses;
+using MegaManRipoff.UI;
+
+namespace MegaManRipoff.Tests
+{
+    /// <summary>
+    /// The program shell: the title menu and its controls window, exit, the game-over and you-win
+    /// screens, and the menu rules they rest on. Each test builds the state it starts from through
+    /// Game1's own private ChangeState, the join every state's quit goes through.
+    /// </summary>
+    [Collection("Game")]
+    public class ShellTests : IDisposable
+    {
+        private readonly GameFixture _fixture;
+
+        public ShellTests(GameFixture fixture)
+        {
+            _fixture = fixture;
+
+            // One update a frame, with no waiting: the fixed time step sleeps to 60 a second and
+            // runs extra updates to catch up after a slow frame, which would blur the counts.
+            _fixture.Game.IsFixedTimeStep = false;
+        }
+
+        public void Dispose()
+        {
+            GameFixture.Hold();
+            _fixture.Game.IsFixedTimeStep = true;
+        }
+
+        private void ChangeState(Game1.State state, GameDifficulty gameDifficulty)
+        {
+            typeof(Game1).GetMethod("ChangeState", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(_fixture.Game, new object[] { state, gameDifficulty });
+        }
+
+        private static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        private void PressTimes(Keys key, int times)
+        {
+            for (int i = 0; i < times; i++)
+                _fixture.Press(key);
+        }
+
+        [Fact]
+        public void DifficultyItemStartsTheMainGameAtThatDifficultyAfterItsDelay()
+        {
+            ChangeState(Game1.State.TitleScreen, GameDifficulty.Normal);
+
+            PressTimes(Keys.Down, 2);
+            GameFixture.Hold(Keys.Z);
+            _fixture.Frames(1);
+            GameFixture.Hold();
+
+            // The item is selected on the 70th update after the one that chose it.
+            _fixture.Frames(69);
+            Assert.IsType<TitleScreen>(_fixture.State);
+
+            _fixture.Frames(1);
+            MainGame mainGame = Assert.IsType<MainGame>(_fixture.State);
+            Assert.Equal(GameDifficulty.Hard, mainGame.GameDifficulty);
+        }
+
+        [Fact]
+        public void ControlsWindowPagesAndClosesWithoutTheMenuTakingItsKeys()
+        {
+            ChangeState(Game1.State.TitleScreen, GameDifficulty.Normal);
+            TitleScreen title = (TitleScreen)_fixture.State;
+            ControlsWindow window = (ControlsWindow)Field(title, "_controlsWindow");
+            Menu menu = (Menu)Field(title, "_menu");
+
+            PressTimes(Keys.Down, 3);
+            _fixture.Press(Keys.Enter);
+            Assert.Equal(ControlsWindow.State.Open, window.CurrentState);
+
+            // The menu takes no input while the window is open.
+            _fixture.Press(Keys.Down);
+            Assert.Equal(3, Field(menu, "_cursorIndex"));
+
+            // The pages stop at the last one and do not wrap around.
+            PressTimes(Keys.Right, 3);
+            Assert.Equal("GamepadControls", Field(window, "_page").ToString());
+            _fixture.Press(Keys.Left);
+            Assert.Equal("KeyboardControls", Field(window, "_page").ToString());
+
+            // Jump, Start and Shoot each close the window, and the press that closes it chooses
+            // nothing: Jump or Start reaching the menu would choose Controls and reopen it.
+            foreach (Keys key in new[] { Keys.Z, Keys.Enter, Keys.X })
+            {
+                _fixture.Press(key);
+                _fixture.Frames(2);
+                Assert.Equal(ControlsWindow.State.Closed, window.CurrentState);
+                Assert.Null(Field(menu, "_chosenItem"));
+                Assert.Same(title, _fixture.State);
+
+                // The menu works again, with the cursor still on Controls.
+                if (key != Keys.X)
+                {
+                    _fixture.Press(Keys.Enter);
+                    Assert.Equal(ControlsWindow.State.Open, window.CurrentState);
+                }
+            }
+        }
+
+        [Fact]
+        public void ExitItemExitsTheGame()
+        {
+            ChangeState(Game1.State.TitleScreen, GameDifficulty.Normal);
+
+            // The exit is cancelled in Game1's Exiting event, which MonoGame raises from Exit, so
+            // the game shared by the other tests keeps running.
+            bool exiting = false;
+            EventHandler<ExitingEventArgs> onExiting = (sender, e) => { exiting = true; e.Cancel = true; };
+            _fixture.Game.Exiting += onExiting;
+            try
+            {
+                PressTimes(Keys.Down, 4);
+                _fixture.Press(Keys.Enter);
+            }
+            finally
+            {
+                _fixture.Game.Exiting -= onExiting;
+            }
+
+            Assert.True(exiting);
+        }
+
+        [Fact]
+        public void GameOverMenuAppearsAfterItsWaitAndContinuesAtTheSameDifficulty()
+        {
+            ChangeState(Game1.State.GameOver, GameDifficulty.Hard);
+            GameOverScreen gameOver = (GameOverScreen)_fixture.State;
+
+            _fixture.Frames(359);
+            Assert.Null(Field(gameOver, "_menu"));
+            _fixture.Frames(1);
+            Assert.NotNull(Field(gameOver, "_menu"));
+
+            _fixture.Press(Keys.Enter);
+            _fixture.Frames(69);
+            MainGame mainGame = Assert.IsType<MainGame>(_fixture.State);
+            Assert.Equal(GameDifficulty.Hard, mainGame.GameDifficulty);
+        }
+
+        [Fact]
+        public void GameOverQuitReturnsToTheTitle()
+        {
+            ChangeState(Game1.State.GameOver, GameDifficulty.Easy);
+
+            _fixture.Frames(360);
+            _fixture.Press(Keys.Down);
+            _fixture.Press(Keys.Enter);
+            _fixture.Frames(69);
+            Assert.IsType<TitleScreen>(_fixture.State);
+        }
+
+        [Fact]
+        public void YouWinItemReturnsToTheTitle()
+        {
+            ChangeState(Game1.State.YouWin, GameDifficulty.Easy);
+
+            _fixture.Press(Keys.Enter);
+            _fixture.Frames(69);
+            Assert.IsType<TitleScreen>(_fixture.State);
+        }
+
+        [Fact]
+        public void StartClosesAClosableMenuAndChoosesInAnotherMenu()
+        {
+            string chosen = null;
+            int closed = 0;
+            Func<bool, Menu> createMenu = closable =>
+            {
+                Menu menu = new Menu(null, null, Vector2.Zero, closable);
+                foreach (string text in new[] { "First", "Second", "Last" })
+                {
+                    MenuItem item = new MenuItem(menu, text, Vector2.Zero);
+                    item.OnSelected += (sender, e) => chosen = ((MenuItem)sender).Text;
+                    menu.AddItem(item);
+                }
+                menu.OnClose += (sender, e) => closed++;
+                return menu;
+            };
+            // Feeds the keys to InputHelper and updates the menu, as a state's Update does.
+            Action<Menu, Keys[]> update = (menu, keys) =>
+            {
+                GameFixture.Hold(keys);
+                InputHelper.Update();
+                menu.Update(null);
+            };
+
+            Menu pause = createMenu(true);
+            update(pause, new Keys[0]);
+            update(pause, new[] { Keys.Enter });
+            Assert.Equal(1, closed);
+            Assert.Null(chosen);
+            // Jump still chooses in a closable menu.
+            update(pause, new Keys[0]);
+            update(pause, new[] { Keys.Z });
+            Assert.Equal("First", chosen);
+
+            // Held Up moves the cursor once, wrapping from the first item to the last.
+            Menu plain = createMenu(false);
+            update(plain, new Keys[0]);
+            update(plain, new[] { Keys.Up });
+            update(plain, new[] { Keys.Up });
+            update(plain, new[] { Keys.Up, Keys.Enter });
+            Assert.Equal("Last", chosen);
+            Assert.Equal(1, closed);
+
+            GameFixture.Hold();
+            InputHelper.Update();
+        }
+    }
+}
