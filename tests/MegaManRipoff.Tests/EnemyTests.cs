@@ -193,12 +193,12 @@ namespace MegaManRipoff.Tests
             StartEmptyRoom(GameDifficulty.Normal);
             // On the half-height ledge of the first room, out of the player's range, so the
             // hiding box is level with a shot from the air.
-            Metool metool = Add(new Metool(_room, new Vector2(480, 90), false));
-            Player.Position = new Vector2(200, FloorY);
+            Metool metool = Add(new Metool(_room, new Vector2(352, 90), false));
+            Player.Position = new Vector2(20, FloorY);
             _fixture.Frames(15);
-            Assert.Equal(new Rectangle(482, 116, 16, 12), metool.Hitbox);
+            Assert.Equal(new Rectangle(354, 116, 16, 12), metool.Hitbox);
 
-            Player.Position = new Vector2(200, 100);
+            Player.Position = new Vector2(100, 100);
             Bullet shot = Shoot();
             Assert.True(shot.Hitbox.Intersects(new Rectangle(0, 116, 1024, 12)));
 
