@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static MegaManRipoff.Tests.GameFixture;
 
 namespace MegaManRipoff.Tests
 {
@@ -24,7 +25,6 @@ namespace MegaManRipoff.Tests
         private const float FloorY = 185;
 
         private readonly GameFixture _fixture;
-        private readonly bool _wasFixedTimeStep;
 
         private Level _level;
         private Room _room;
@@ -34,49 +34,21 @@ namespace MegaManRipoff.Tests
         public EnemyTests(GameFixture fixture)
         {
             _fixture = fixture;
-
-            // One update per RunOneFrame: a fixed time step runs extra updates to catch up after a
-            // slow frame, which would make the frame counts below depend on the machine's speed.
-            _wasFixedTimeStep = _fixture.Game.IsFixedTimeStep;
-            _fixture.Game.IsFixedTimeStep = false;
         }
 
         public void Dispose()
         {
             GameFixture.Hold();
-            _fixture.Game.IsFixedTimeStep = _wasFixedTimeStep;
         }
 
         #region Helpers
-        private static FieldInfo FindField(object target, string name)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-                if (field != null)
-                    return field;
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
-
-        private static object Get(object target, string name)
-        {
-            return FindField(target, name).GetValue(target);
-        }
-
-        private static void Invoke(object target, string method, params object[] arguments)
-        {
-            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, arguments);
-        }
-
         /// <summary>
         /// Builds a fresh main game at the difficulty (as choosing it on the title does) and takes
         /// its level and active room.
         /// </summary>
         private void StartGame(GameDifficulty difficulty)
         {
-            GameFixture.Hold();
-            Invoke(_fixture.Game, "ChangeState", Game1.State.MainGame, difficulty);
+            _fixture.ChangeState(Game1.State.MainGame, difficulty);
             _level = (Level)Get(_fixture.State, "_level");
             _room = _level.ActiveRooms[0];
         }
@@ -354,7 +326,7 @@ namespace MegaManRipoff.Tests
             Assert.True(thing.Position.Y < startY);
 
             // Skip most of the climb: the player on the top ledge, the thing just under it.
-            Player.Position = new Vector2(400, 121);
+            Player.Position = new Vector2(88, 121);
             thing.Position = new Vector2(0, 186);
             Assert.True(RunUntil(() => Get(thing, "_currentState").ToString() == "Stopped", 120));
             Assert.True((int)Get(_room.Camera, "_shakeTimer") > 0);
@@ -435,7 +407,7 @@ namespace MegaManRipoff.Tests
         {
             StartGame(GameDifficulty.Hard);
             // Respawn at the checkpoint before the boss, then drop through the floor's gap.
-            FindField(_level, "_latestCheckpointIndex").SetValue(_level, 3);
+            typeof(Level).GetField("_latestCheckpointIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(_level, 3);
             _level.Initialise();
             Room gate = _level.ActiveRooms[0];
             Player.Position = new Vector2(gate.Area.Left + 350, gate.Area.Top + 100);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -18,6 +19,9 @@ namespace MegaManRipoff.Tests
         public GameFixture()
         {
             Game = new Game1();
+            // One update a frame: a fixed time step sleeps to 60 a second and runs extra updates to
+            // catch up after a slow frame, which would blur the tests' counts of updates.
+            Game.IsFixedTimeStep = false;
             Game.RunOneFrame();
         }
 
@@ -27,6 +31,38 @@ namespace MegaManRipoff.Tests
         public GameState State
         {
             get { return (GameState)typeof(Game1).GetField("_currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game); }
+        }
+
+        /// <summary>
+        /// Builds the named state through Game1's own private ChangeState, the join every state's
+        /// quit goes through, with no key held.
+        /// </summary>
+        public void ChangeState(Game1.State state, GameDifficulty gameDifficulty)
+        {
+            Hold();
+            Invoke(Game, "ChangeState", state, gameDifficulty);
+        }
+
+        /// <summary>
+        /// Reads a private field, declared on the object's class or on a base class.
+        /// </summary>
+        public static object Get(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (field != null)
+                    return field.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        /// <summary>
+        /// Calls a private method.
+        /// </summary>
+        public static void Invoke(object target, string method, params object[] arguments)
+        {
+            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, arguments);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -12,6 +11,7 @@ using MegaManRipoff.TitleScreenClasses;
 using MegaManRipoff.YouWinClasses;
 
 using Xunit;
+using static MegaManRipoff.Tests.GameFixture;
 
 namespace MegaManRipoff.Tests
 {
@@ -47,52 +47,37 @@ namespace MegaManRipoff.Tests
         public MainGameTests(GameFixture fixture)
         {
             _fixture = fixture;
-            // One update per frame, without waiting for the 60 Hz step, so frame counts are exact.
-            _fixture.Game.IsFixedTimeStep = false;
         }
 
         public void Dispose()
         {
             GameFixture.Hold();
-            _fixture.Game.IsFixedTimeStep = true;
         }
 
         #region Helpers
-
-        private static T Get<T>(object obj, string name)
-        {
-            for (Type type = obj.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-                if (field != null) return (T)field.GetValue(obj);
-            }
-            throw new MissingFieldException(obj.GetType().Name, name);
-        }
 
         /// <summary>
         /// Builds a MainGame at the given difficulty the way Game1 builds the state a quit names.
         /// </summary>
         private MainGame StartMainGame(GameDifficulty difficulty)
         {
-            GameFixture.Hold();
-            typeof(Game1).GetMethod("ChangeState", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(_fixture.Game, new object[] { Game1.State.MainGame, difficulty });
+            _fixture.ChangeState(Game1.State.MainGame, difficulty);
             return (MainGame)_fixture.State;
         }
 
         private static Level LevelOf(MainGame mainGame)
         {
-            return Get<Level>(mainGame, "_level");
+            return (Level)Get(mainGame, "_level");
         }
 
         private static List<Room> Rooms(Level level)
         {
-            return Get<List<Room>>(level, "_rooms");
+            return (List<Room>)Get(level, "_rooms");
         }
 
         private static Room RoomOf(Entity entity)
         {
-            return Get<Room>(entity, "_room");
+            return (Room)Get(entity, "_room");
         }
 
         /// <summary>
@@ -136,8 +121,7 @@ namespace MegaManRipoff.Tests
         /// </summary>
         private static void Destroy(YellowDevil boss)
         {
-            typeof(HealthyEntity).GetMethod("GetHurt", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(boss, new object[] { boss.Health });
+            Invoke(boss, "GetHurt", boss.Health);
         }
 
         #endregion
@@ -262,7 +246,7 @@ namespace MegaManRipoff.Tests
         {
             MainGame mainGame = StartMainGame(GameDifficulty.Normal);
             // As if levels.xml listed Level1 alone.
-            List<Tuple<string, string>> levelLocations = Get<List<Tuple<string, string>>>(mainGame, "_levelLocations");
+            List<Tuple<string, string>> levelLocations = (List<Tuple<string, string>>)Get(mainGame, "_levelLocations");
             levelLocations.RemoveRange(1, levelLocations.Count - 1);
 
             Destroy(MeetBoss(LevelOf(mainGame)));

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using MegaManRipoff.MainGameClasses;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static MegaManRipoff.Tests.GameFixture;
 
 namespace MegaManRipoff.Tests
 {
@@ -18,21 +18,14 @@ namespace MegaManRipoff.Tests
     {
         private readonly GameFixture _fixture;
 
-        /// <summary>
-        /// With a fixed time step, a frame that comes late (a level being loaded, a slow draw)
-        /// runs several updates to catch up; these tests count updates, so each frame must run
-        /// exactly one.
-        /// </summary>
         public PlayerTests(GameFixture fixture)
         {
             _fixture = fixture;
-            _fixture.Game.IsFixedTimeStep = false;
         }
 
         public void Dispose()
         {
             GameFixture.Hold();
-            _fixture.Game.IsFixedTimeStep = true;
         }
 
         /// <summary>
@@ -42,20 +35,13 @@ namespace MegaManRipoff.Tests
         /// </summary>
         internal static Level StartLevel(GameFixture fixture)
         {
-            GameFixture.Hold();
-            typeof(Game1).GetMethod("ChangeState", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(fixture.Game, new object[] { Game1.State.MainGame, GameDifficulty.Normal });
-            Level level = (Level)Field(fixture.State, "_level");
+            fixture.ChangeState(Game1.State.MainGame, GameDifficulty.Normal);
+            Level level = (Level)Get(fixture.State, "_level");
             Room room = level.ActiveRooms[0];
             foreach (Entity entity in room.Entities) room.Remove(entity);
             fixture.Frames(20);
             Assert.Equal(new Vector2(64, 185), level.PlayerOne.Position);
             return level;
-        }
-
-        internal static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         [Fact]
@@ -207,7 +193,7 @@ namespace MegaManRipoff.Tests
             _fixture.Frames(30);
             Assert.NotEqual(Player.State.Hurt, player.CurrentState);
             Assert.True(player.Position.X < 64);
-            Assert.True((int)Field(player, "_invincibiltyTimer") > 0);
+            Assert.True((int)Get(player, "_invincibiltyTimer") > 0);
 
             // Back on the enemy: no harm while flashing, hurt again once the flashing is over.
             player.Position = new Vector2(64, 185);

@@ -16,21 +16,14 @@ namespace MegaManRipoff.Tests
     {
         private readonly GameFixture _fixture;
 
-        /// <summary>
-        /// With a fixed time step, a frame that comes late (a level being loaded, a slow draw)
-        /// runs several updates to catch up; these tests count updates, so each frame must run
-        /// exactly one.
-        /// </summary>
         public RuleTests(GameFixture fixture)
         {
             _fixture = fixture;
-            _fixture.Game.IsFixedTimeStep = false;
         }
 
         public void Dispose()
         {
             GameFixture.Hold();
-            _fixture.Game.IsFixedTimeStep = true;
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 using System;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static MegaManRipoff.Tests.GameFixture;
 
 using MegaManRipoff.GameOverClasses;
 using MegaManRipoff.MainGameClasses;
@@ -25,27 +25,11 @@ namespace MegaManRipoff.Tests
         public ShellTests(GameFixture fixture)
         {
             _fixture = fixture;
-
-            // One update a frame, with no waiting: the fixed time step sleeps to 60 a second and
-            // runs extra updates to catch up after a slow frame, which would blur the counts.
-            _fixture.Game.IsFixedTimeStep = false;
         }
 
         public void Dispose()
         {
             GameFixture.Hold();
-            _fixture.Game.IsFixedTimeStep = true;
-        }
-
-        private void ChangeState(Game1.State state, GameDifficulty gameDifficulty)
-        {
-            typeof(Game1).GetMethod("ChangeState", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(_fixture.Game, new object[] { state, gameDifficulty });
-        }
-
-        private static object Field(object target, string name)
-        {
-            return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
 
         private void PressTimes(Keys key, int times)
@@ -57,7 +41,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void DifficultyItemStartsTheMainGameAtThatDifficultyAfterItsDelay()
         {
-            ChangeState(Game1.State.TitleScreen, GameDifficulty.Normal);
+            _fixture.ChangeState(Game1.State.TitleScreen, GameDifficulty.Normal);
 
             PressTimes(Keys.Down, 2);
             GameFixture.Hold(Keys.Z);
@@ -76,10 +60,10 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void ControlsWindowPagesAndClosesWithoutTheMenuTakingItsKeys()
         {
-            ChangeState(Game1.State.TitleScreen, GameDifficulty.Normal);
+            _fixture.ChangeState(Game1.State.TitleScreen, GameDifficulty.Normal);
             TitleScreen title = (TitleScreen)_fixture.State;
-            ControlsWindow window = (ControlsWindow)Field(title, "_controlsWindow");
-            Menu menu = (Menu)Field(title, "_menu");
+            ControlsWindow window = (ControlsWindow)Get(title, "_controlsWindow");
+            Menu menu = (Menu)Get(title, "_menu");
 
             PressTimes(Keys.Down, 3);
             _fixture.Press(Keys.Enter);
@@ -87,13 +71,13 @@ namespace MegaManRipoff.Tests
 
             // The menu takes no input while the window is open.
             _fixture.Press(Keys.Down);
-            Assert.Equal(3, Field(menu, "_cursorIndex"));
+            Assert.Equal(3, Get(menu, "_cursorIndex"));
 
             // The pages stop at the last one and do not wrap around.
             PressTimes(Keys.Right, 3);
-            Assert.Equal("GamepadControls", Field(window, "_page").ToString());
+            Assert.Equal("GamepadControls", Get(window, "_page").ToString());
             _fixture.Press(Keys.Left);
-            Assert.Equal("KeyboardControls", Field(window, "_page").ToString());
+            Assert.Equal("KeyboardControls", Get(window, "_page").ToString());
 
             // Jump, Start and Shoot each close the window, and the press that closes it chooses
             // nothing: Jump or Start reaching the menu would choose Controls and reopen it.
@@ -102,7 +86,7 @@ namespace MegaManRipoff.Tests
                 _fixture.Press(key);
                 _fixture.Frames(2);
                 Assert.Equal(ControlsWindow.State.Closed, window.CurrentState);
-                Assert.Null(Field(menu, "_chosenItem"));
+                Assert.Null(Get(menu, "_chosenItem"));
                 Assert.Same(title, _fixture.State);
 
                 // The menu works again, with the cursor still on Controls.
@@ -117,7 +101,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void ExitItemExitsTheGame()
         {
-            ChangeState(Game1.State.TitleScreen, GameDifficulty.Normal);
+            _fixture.ChangeState(Game1.State.TitleScreen, GameDifficulty.Normal);
 
             // The exit is cancelled in Game1's Exiting event, which MonoGame raises from Exit, so
             // the game shared by the other tests keeps running.
@@ -140,13 +124,13 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void GameOverMenuAppearsAfterItsWaitAndContinuesAtTheSameDifficulty()
         {
-            ChangeState(Game1.State.GameOver, GameDifficulty.Hard);
+            _fixture.ChangeState(Game1.State.GameOver, GameDifficulty.Hard);
             GameOverScreen gameOver = (GameOverScreen)_fixture.State;
 
             _fixture.Frames(359);
-            Assert.Null(Field(gameOver, "_menu"));
+            Assert.Null(Get(gameOver, "_menu"));
             _fixture.Frames(1);
-            Assert.NotNull(Field(gameOver, "_menu"));
+            Assert.NotNull(Get(gameOver, "_menu"));
 
             _fixture.Press(Keys.Enter);
             _fixture.Frames(69);
@@ -157,7 +141,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void GameOverQuitReturnsToTheTitle()
         {
-            ChangeState(Game1.State.GameOver, GameDifficulty.Easy);
+            _fixture.ChangeState(Game1.State.GameOver, GameDifficulty.Easy);
 
             _fixture.Frames(360);
             _fixture.Press(Keys.Down);
@@ -169,7 +153,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void YouWinItemReturnsToTheTitle()
         {
-            ChangeState(Game1.State.YouWin, GameDifficulty.Easy);
+            _fixture.ChangeState(Game1.State.YouWin, GameDifficulty.Easy);
 
             _fixture.Press(Keys.Enter);
             _fixture.Frames(69);
