@@ -10,9 +10,6 @@ namespace MegaManRipoff.MainGameClasses
     /// </summary>
     class GameCamera
     {
-        private const int ViewWidth = 512;
-        private const int ViewHeight = 288;
-
         /// <summary>
         /// How far inside the next room the focus point ends a scroll, so the focus is clear of
         /// the border it crossed.
@@ -73,7 +70,7 @@ namespace MegaManRipoff.MainGameClasses
         /// </summary>
         public Rectangle Area
         {
-            get { return new Rectangle((int)_position.X, (int)_position.Y, ViewWidth, ViewHeight); }
+            get { return new Rectangle((int)_position.X, (int)_position.Y, Camera.ViewWidth, Camera.ViewHeight); }
         }
 
         public bool IsScrolling { get { return _isScrolling; } }
@@ -85,8 +82,8 @@ namespace MegaManRipoff.MainGameClasses
         {
             get
             {
-                return Matrix.CreateScale((float)_mainGame.GraphicsDevice.PresentationParameters.BackBufferWidth / ViewWidth,
-                                          (float)_mainGame.GraphicsDevice.PresentationParameters.BackBufferHeight / ViewHeight,
+                return Matrix.CreateScale((float)_mainGame.GraphicsDevice.PresentationParameters.BackBufferWidth / Camera.ViewWidth,
+                                          (float)_mainGame.GraphicsDevice.PresentationParameters.BackBufferHeight / Camera.ViewHeight,
                                           1);
             }
         }
@@ -126,8 +123,8 @@ namespace MegaManRipoff.MainGameClasses
         {
             Rectangle roomArea = _level.ActiveRooms[0].Area;
 
-            _position = new Vector2(MathHelper.Clamp(point.X - ViewWidth / 2, roomArea.Left, roomArea.Right - ViewWidth),
-                                    MathHelper.Clamp(point.Y - ViewHeight / 2, roomArea.Top, roomArea.Bottom - ViewHeight));
+            _position = new Vector2(MathHelper.Clamp(point.X - Camera.ViewWidth / 2, roomArea.Left, roomArea.Right - Camera.ViewWidth),
+                                    MathHelper.Clamp(point.Y - Camera.ViewHeight / 2, roomArea.Top, roomArea.Bottom - Camera.ViewHeight));
         }
 
         /// <summary>
@@ -150,14 +147,14 @@ namespace MegaManRipoff.MainGameClasses
             switch (scrollDirection)
             {
                 case ScrollDirection.Down:
-                    _scrollEnd = new Vector2(MathHelper.Clamp(_position.X, nextRoomArea.Left, nextRoomArea.Right - ViewWidth),
+                    _scrollEnd = new Vector2(MathHelper.Clamp(_position.X, nextRoomArea.Left, nextRoomArea.Right - Camera.ViewWidth),
                                              nextRoomArea.Top);
                     _focusEnd = _focusStart + new Vector2(0, nextRoomArea.Top + FocusMargin - _focus.FocusPoint.Y);
                     break;
                 case ScrollDirection.Right:
                 default:
                     _scrollEnd = new Vector2(nextRoomArea.Left,
-                                             MathHelper.Clamp(_position.Y, nextRoomArea.Top, nextRoomArea.Bottom - ViewHeight));
+                                             MathHelper.Clamp(_position.Y, nextRoomArea.Top, nextRoomArea.Bottom - Camera.ViewHeight));
                     _focusEnd = _focusStart + new Vector2(nextRoomArea.Left + FocusMargin - _focus.FocusPoint.X, 0);
                     break;
             }

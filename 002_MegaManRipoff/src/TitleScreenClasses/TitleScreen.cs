@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Media;
 
 using MegaManRipoff.UI;
 
@@ -42,12 +41,6 @@ namespace MegaManRipoff.TitleScreenClasses
         private ControlsWindow _controlsWindow;
 
         /// <summary>
-        /// Without a guard flag, calling Play every frame would restart the song.
-        /// </summary>
-        Song _music;
-        bool _hasPlayed;
-
-        /// <summary>
         /// Raised when the TitleScreen quits to another state.
         /// </summary>
         public override event GameStateQuit OnGameStateQuit;
@@ -64,7 +57,6 @@ namespace MegaManRipoff.TitleScreenClasses
         public TitleScreen(Game1 game1)
             : base(game1)
         {
-            _hasPlayed = false;
         }
 
         /// <summary>
@@ -83,8 +75,6 @@ namespace MegaManRipoff.TitleScreenClasses
         /// <param name="content"></param>
         public override void LoadContent(ContentManager content)
         {
-            _music = content.Load<Song>(@"Music\Title");
-
             // Uses the same backdrop image as the game-over screen.
             _titleTexture = content.Load<Texture2D>(@"Images\GameOver");
 
@@ -97,16 +87,6 @@ namespace MegaManRipoff.TitleScreenClasses
             ControlsWindow.LoadContent(content);
 
             CreateMenu();
-        }
-
-        private void PlayMusic()
-        {
-            if (!_hasPlayed && Game1.MUSIC)
-            {
-                MediaPlayer.IsRepeating = true;
-                MediaPlayer.Play(_music);
-                _hasPlayed = true;
-            }
         }
 
         private MenuItem CreateItem(string text, int line, int delay)
@@ -150,8 +130,6 @@ namespace MegaManRipoff.TitleScreenClasses
         /// <param name="gameTime"></param>
         public override void Update(GameTime gameTime)
         {
-            PlayMusic();
-
             InputHelper.Update();
             _camera.Update();
 
@@ -198,13 +176,10 @@ namespace MegaManRipoff.TitleScreenClasses
         }
 
         /// <summary>
-        /// Stops the title music, so the level can start its own, and invokes the GameStateQuit
-        /// event.
+        /// Invokes the GameStateQuit event.
         /// </summary>
         private void StartMainGame(GameDifficulty gameDifficulty)
         {
-            MediaPlayer.Stop();
-
             if (OnGameStateQuit != null)
             {
                 OnGameStateQuit(this, new GameStateQuitEventArgs(Game1.State.MainGame, gameDifficulty));
