@@ -59,11 +59,8 @@ namespace MegaManRipoff.Tests
         /// </summary>
         private void StartEmptyRoom(GameDifficulty difficulty)
         {
-            StartGame(difficulty);
-            foreach (Entity entity in _room.Entities)
-                _room.Remove(entity);
-            _fixture.Frames(15);
-            Player.Position = new Vector2(64, FloorY);
+            _level = _fixture.StartEmptyRoom(difficulty);
+            _room = _level.ActiveRooms[0];
         }
 
         private T Add<T>(T entity) where T : Entity

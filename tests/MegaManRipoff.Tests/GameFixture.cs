@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using MegaManRipoff.MainGameClasses;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -41,6 +42,20 @@ namespace MegaManRipoff.Tests
         {
             Hold();
             Invoke(Game, "ChangeState", state, gameDifficulty);
+        }
+
+        /// <summary>
+        /// Starts a main game at the difficulty, takes every entity out of Level1's first room and
+        /// lets the player land on its floor at (64, 185).
+        /// </summary>
+        internal Level StartEmptyRoom(GameDifficulty gameDifficulty)
+        {
+            ChangeState(Game1.State.MainGame, gameDifficulty);
+            Level level = (Level)Get(State, "_level");
+            foreach (Entity entity in level.ActiveRooms[0].Entities)
+                level.ActiveRooms[0].Remove(entity);
+            Frames(20);
+            return level;
         }
 
         /// <summary>

@@ -28,18 +28,9 @@ namespace MegaManRipoff.Tests
             GameFixture.Hold();
         }
 
-        /// <summary>
-        /// Starts a new main game on Normal as Game1 does when the title's menu quits, empties the
-        /// Start room of its entities and lets the player land at the checkpoint, (64, 185) on a
-        /// solid floor whose top is at y = 224.
-        /// </summary>
-        internal static Level StartLevel(GameFixture fixture)
+        private Level StartLevel()
         {
-            fixture.ChangeState(Game1.State.MainGame, GameDifficulty.Normal);
-            Level level = (Level)Get(fixture.State, "_level");
-            Room room = level.ActiveRooms[0];
-            foreach (Entity entity in room.Entities) room.Remove(entity);
-            fixture.Frames(20);
+            Level level = _fixture.StartEmptyRoom(GameDifficulty.Normal);
             Assert.Equal(new Vector2(64, 185), level.PlayerOne.Position);
             return level;
         }
@@ -47,7 +38,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void RunsWithTheArrowsAndStopsByFriction()
         {
-            Player player = StartLevel(_fixture).PlayerOne;
+            Player player = StartLevel().PlayerOne;
 
             GameFixture.Hold(Keys.Right);
             _fixture.Frames(20);
@@ -69,7 +60,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void JumpsHighWhileJumpIsHeldAndHopsWhenItIsLetGoEarly()
         {
-            Player player = StartLevel(_fixture).PlayerOne;
+            Player player = StartLevel().PlayerOne;
 
             GameFixture.Hold(Keys.Z);
             _fixture.Frames(2);
@@ -103,7 +94,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void SlidesLowAndFastWithDownAndJumpAndCannotShootMeanwhile()
         {
-            Level level = StartLevel(_fixture);
+            Level level = StartLevel();
             Player player = level.PlayerOne;
 
             GameFixture.Hold(Keys.Down, Keys.Z);
@@ -130,7 +121,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void KeepsSlidingUnderALowCeilingAndCannotJumpThere()
         {
-            Level level = StartLevel(_fixture);
+            Level level = StartLevel();
             Player player = level.PlayerOne;
             List<Tile> ceiling = new List<Tile>();
             for (int x = 96; x < 224; x += 32)
@@ -155,7 +146,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void ShootsThreeBulletsAtMostUntilOneLeaves()
         {
-            Level level = StartLevel(_fixture);
+            Level level = StartLevel();
             Room room = level.ActiveRooms[0];
 
             // Facing left at the room's left edge, the bullets leave the view quickly.
@@ -180,7 +171,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void IsHurtAndKnockedBackThenFlashesWhileInvincible()
         {
-            Level level = StartLevel(_fixture);
+            Level level = StartLevel();
             Player player = level.PlayerOne;
             SniperJoe joe = new SniperJoe(level.ActiveRooms[0], new Vector2(68, 200));
             level.ActiveRooms[0].Add(joe);
@@ -207,7 +198,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void SmallHealthHealsStepByStepWhileTheLevelPauses()
         {
-            Level level = StartLevel(_fixture);
+            Level level = StartLevel();
             Player player = level.PlayerOne;
             player.Health = 20;
             SmallHealth pellet = new SmallHealth(level.ActiveRooms[0], new Vector2(72, 200), false, Vector2.Zero);
@@ -239,7 +230,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void HealingStopsAtTheMaximumAndAtFullHealthAPickupIsTakenWithoutAPause()
         {
-            Level level = StartLevel(_fixture);
+            Level level = StartLevel();
             Player player = level.PlayerOne;
             Room room = level.ActiveRooms[0];
             player.Health = 25;
@@ -259,7 +250,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void ExtraLifeAddsALife()
         {
-            Level level = StartLevel(_fixture);
+            Level level = StartLevel();
             Room room = level.ActiveRooms[0];
             int lives = Player.Lives;
             ExtraLife extraLife = new ExtraLife(room, new Vector2(72, 200), false, Vector2.Zero);
@@ -276,7 +267,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void TurnsQuicklyOnSolidGroundAndSlowlyOnIce()
         {
-            Player player = StartLevel(_fixture).PlayerOne;
+            Player player = StartLevel().PlayerOne;
 
             GameFixture.Hold(Keys.Right);
             _fixture.Frames(10);

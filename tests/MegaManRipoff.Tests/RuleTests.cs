@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using MegaManRipoff.MainGameClasses;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -85,7 +86,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void PlayerBulletHurtsAnEnemyIsDestroyedAndPassesWhileItIsInvincibleUntilItExplodes()
         {
-            Level level = PlayerTests.StartLevel(_fixture);
+            Level level = _fixture.StartEmptyRoom(GameDifficulty.Normal);
             Room room = level.ActiveRooms[0];
             Tripropellan enemy = new Tripropellan(room, new Vector2(130, 190));
             enemy.Health = 2;
@@ -116,7 +117,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void ShieldedEnemyDeflectsPlayerBulletsUnharmed()
         {
-            Level level = PlayerTests.StartLevel(_fixture);
+            Level level = _fixture.StartEmptyRoom(GameDifficulty.Normal);
             Room room = level.ActiveRooms[0];
             SniperJoe enemy = new SniperJoe(room, new Vector2(130, 200));
             room.Add(enemy);
@@ -135,7 +136,7 @@ namespace MegaManRipoff.Tests
         [Fact]
         public void ItemFallsOntoTheTilesAndATimedItemLeaves()
         {
-            Level level = PlayerTests.StartLevel(_fixture);
+            Level level = _fixture.StartEmptyRoom(GameDifficulty.Normal);
             Room room = level.ActiveRooms[0];
             SmallHealth lasting = new SmallHealth(room, new Vector2(150, 100), false, Vector2.Zero);
             SmallHealth timed = new SmallHealth(room, new Vector2(190, 100), true, Vector2.Zero);
