@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace MegaManRipoff.MainGameClasses
 {
@@ -56,6 +57,28 @@ namespace MegaManRipoff.MainGameClasses
                 _direction = Direction.Left;
             else if (_room.PlayerOne.Hitbox.Center.X > Hitbox.Center.X)
                 _direction = Direction.Right;
+        }
+
+        /// <summary>
+        /// Draws the animation's current frame, flipped when facing right since the sheets face
+        /// left. While invincible it is skipped on alternate pairs of updates, so the enemy
+        /// flickers.
+        /// </summary>
+        protected void DrawFrame(SpriteBatch spriteBatch, Texture2D texture, Animation animation, float layerDepth)
+        {
+            if (_invincibiltyTimer / 2 % 2 == 0)
+            {
+                SpriteEffects spriteEffect;
+
+                if (_direction == Direction.Right)
+                    spriteEffect = SpriteEffects.FlipHorizontally;
+                else
+                    spriteEffect = SpriteEffects.None;
+
+                spriteBatch.Draw(texture, _position + animation.CurrentFrame.Item2,
+                                 animation.CurrentFrame.Item1, Color.White, 0, Vector2.Zero, 1,
+                                 spriteEffect, layerDepth);
+            }
         }
 
         /// <summary>

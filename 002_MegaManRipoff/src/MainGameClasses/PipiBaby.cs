@@ -104,22 +104,7 @@ namespace MegaManRipoff.MainGameClasses
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            // Flickers while invincible, like the other enemies.
-            if (_invincibiltyTimer / 2 % 2 == 0)
-            {
-                SpriteEffects spriteEffect;
-
-                // The sheet faces left, so facing right needs the flip.
-                if (_direction == Direction.Right)
-                    spriteEffect = SpriteEffects.FlipHorizontally;
-                else
-                    spriteEffect = SpriteEffects.None;
-
-                Rectangle sourceRectangle = _animation.CurrentFrame.Item1;
-                Vector2 drawOffset = _animation.CurrentFrame.Item2;
-
-                spriteBatch.Draw(_texture, _position + drawOffset, sourceRectangle, Color.White, 0, Vector2.Zero, 1, spriteEffect, 0);
-            }
+            DrawFrame(spriteBatch, _texture, _animation, 0);
         }
     }
 }
