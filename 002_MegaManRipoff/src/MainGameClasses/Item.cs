@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace MegaManRipoff.MainGameClasses
 {
@@ -35,6 +36,19 @@ namespace MegaManRipoff.MainGameClasses
 
             EntityHelper.HorizontalCollision(_room, Hitbox, ref _position, ref _speed);
             EntityHelper.VerticalCollision(_room, Hitbox, ref _position, ref _speed);
+        }
+
+        /// <summary>
+        /// Draws the animation's current frame. A timed item blinks every two updates once its
+        /// timer is at 120 or below.
+        /// </summary>
+        protected void DrawFrame(SpriteBatch spriteBatch, Texture2D texture, Animation animation)
+        {
+            if (!_timeOut || _timeOutTimer / 2 % 2 == 0 || _timeOutTimer > 120)
+            {
+                spriteBatch.Draw(texture, _position + animation.CurrentFrame.Item2,
+                                 animation.CurrentFrame.Item1, Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, .15f);
+            }
         }
 
         public override void Update(GameTime gameTime)

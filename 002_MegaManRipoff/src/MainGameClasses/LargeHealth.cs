@@ -52,15 +52,7 @@ namespace MegaManRipoff.MainGameClasses
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            // A timed-out item blinks every two frames once its timer is at 120 or below.
-            if (!_timeOut || _timeOutTimer / 2 % 2 == 0 || _timeOutTimer > 120)
-            {
-                Rectangle sourceRectangle = _animation.CurrentFrame.Item1;
-                Vector2 sourceOrigin = _animation.CurrentFrame.Item2;
-
-                spriteBatch.Draw(_texture, _position + sourceOrigin,
-                                 sourceRectangle, Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, .15f);
-            }
+            DrawFrame(spriteBatch, _texture, _animation);
         }
     }
 }
