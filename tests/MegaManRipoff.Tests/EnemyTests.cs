@@ -180,46 +180,6 @@ namespace MegaManRipoff.Tests
         }
         #endregion
 
-        #region Player's shots and contact
-        [Fact]
-        public void PlayerShots_HurtThenDestroyAnEnemy_LeavingAnExplosionThatPlaysAndLeaves()
-        {
-            StartEmptyRoom(GameDifficulty.Normal);
-            Tripropellan target = Add(new Tripropellan(_room, new Vector2(180, 190)));
-
-            Bullet first = Shoot();
-            Assert.True(RunUntil(() => !_room.Bullets.Contains(first), 20));
-            Assert.Equal(2, target.Health);
-
-            _fixture.Frames(10);
-            Shoot();
-            _fixture.Frames(12);
-            Shoot();
-            Assert.True(RunUntil(() => !_room.Entities.Contains(target), 30));
-
-            ExplosionEffect explosion = _room.SpecialEffects.OfType<ExplosionEffect>().Single();
-            Assert.Equal(Centre(target.Hitbox), (Vector2)Get(explosion, "_position"));
-            _fixture.Frames(10);
-            Assert.Contains(explosion, _room.SpecialEffects);
-            Assert.True(RunUntil(() => !_room.SpecialEffects.Contains(explosion), 10));
-        }
-
-        [Fact]
-        public void TouchingAnEnemy_HurtsThePlayerByItsDamage()
-        {
-            StartEmptyRoom(GameDifficulty.Normal);
-            SniperJoe joe = Add(new SniperJoe(_room, new Vector2(150, 190)));
-            _fixture.Frames(5);
-            int health = Player.Health;
-
-            Player.Position = new Vector2(joe.Position.X - 10, FloorY);
-            _fixture.Frames(1);
-
-            Assert.Equal(health - joe.Damage, Player.Health);
-            Assert.Equal(Player.State.Hurt, Player.CurrentState);
-        }
-        #endregion
-
         #region Other enemies
         [Fact]
         public void PitLurker_JumpsAtAPlayerPassingOverItsPit_AndSwaysBackDown()

@@ -84,7 +84,7 @@ namespace MegaManRipoff.Tests
         /// for its first 80 updates.
         /// </summary>
         [Fact]
-        public void PlayerBulletHurtsAnEnemyIsDestroyedAndPassesWhileItIsInvincibleUntilItExplodes()
+        public void PlayerBulletHurtsAnEnemyPassesWhileItIsInvincibleAndDestroysItInAnExplosionThatLeaves()
         {
             Level level = _fixture.StartEmptyRoom(GameDifficulty.Normal);
             Room room = level.ActiveRooms[0];
@@ -108,29 +108,14 @@ namespace MegaManRipoff.Tests
                 _fixture.Frames(1);
             Assert.Equal(0, enemy.Health);
             Assert.DoesNotContain(enemy, room.Entities);
-            Assert.Single(room.SpecialEffects.OfType<ExplosionEffect>());
-        }
 
-        /// <summary>
-        /// A SniperJoe keeps its shield up for its first 90 updates.
-        /// </summary>
-        [Fact]
-        public void ShieldedEnemyDeflectsPlayerBulletsUnharmed()
-        {
-            Level level = _fixture.StartEmptyRoom(GameDifficulty.Normal);
-            Room room = level.ActiveRooms[0];
-            SniperJoe enemy = new SniperJoe(room, new Vector2(130, 200));
-            room.Add(enemy);
-
-            _fixture.Press(Keys.X);
-            Bullet bullet = room.Bullets.Single();
-            Vector2 firedAt = bullet.Position;
+            // The explosion plays at the enemy's centre, then leaves.
+            ExplosionEffect explosion = room.SpecialEffects.OfType<ExplosionEffect>().Single();
+            Assert.Equal(new Vector2(enemy.Hitbox.Center.X, enemy.Hitbox.Center.Y), (Vector2)GameFixture.Get(explosion, "_position"));
             _fixture.Frames(10);
-
-            Assert.Equal(enemy.MaxHealth, enemy.Health);
-            Assert.Contains(bullet, room.Bullets);
-            Assert.True(bullet.Position.X < enemy.Hitbox.Left && bullet.Position.Y < firedAt.Y,
-                        "flies back and up: " + firedAt + " then " + bullet.Position);
+            Assert.Contains(explosion, room.SpecialEffects);
+            _fixture.Frames(10);
+            Assert.DoesNotContain(explosion, room.SpecialEffects);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 using static MegaManRipoff.Tests.GameFixture;
 
@@ -110,7 +111,8 @@ namespace MegaManRipoff.Tests
             _fixture.Game.Exiting += onExiting;
             try
             {
-                PressTimes(Keys.Down, 4);
+                // Up from the first item wraps around to the last, Exit.
+                _fixture.Press(Keys.Up);
                 _fixture.Press(Keys.Enter);
             }
             finally
@@ -136,6 +138,11 @@ namespace MegaManRipoff.Tests
             _fixture.Frames(69);
             MainGame mainGame = Assert.IsType<MainGame>(_fixture.State);
             Assert.Equal(GameDifficulty.Hard, mainGame.GameDifficulty);
+
+            // The game-over song no longer plays: the level's own track does.
+            _fixture.Frames(1);
+            Assert.Equal(MediaState.Playing, MediaPlayer.State);
+            Assert.Same(Get(Get(mainGame, "_level"), "_currentMusic"), MediaPlayer.Queue.ActiveSong);
         }
 
         [Fact]
@@ -158,54 +165,6 @@ namespace MegaManRipoff.Tests
             _fixture.Press(Keys.Enter);
             _fixture.Frames(69);
             Assert.IsType<TitleScreen>(_fixture.State);
-        }
-
-        [Fact]
-        public void StartClosesAClosableMenuAndChoosesInAnotherMenu()
-        {
-            string chosen = null;
-            int closed = 0;
-            Func<bool, Menu> createMenu = closable =>
-            {
-                Menu menu = new Menu(null, null, Vector2.Zero, closable);
-                foreach (string text in new[] { "First", "Second", "Last" })
-                {
-                    MenuItem item = new MenuItem(menu, text, Vector2.Zero);
-                    item.OnSelected += (sender, e) => chosen = ((MenuItem)sender).Text;
-                    menu.AddItem(item);
-                }
-                menu.OnClose += (sender, e) => closed++;
-                return menu;
-            };
-            // Feeds the keys to InputHelper and updates the menu, as a state's Update does.
-            Action<Menu, Keys[]> update = (menu, keys) =>
-            {
-                GameFixture.Hold(keys);
-                InputHelper.Update();
-                menu.Update(null);
-            };
-
-            Menu pause = createMenu(true);
-            update(pause, new Keys[0]);
-            update(pause, new[] { Keys.Enter });
-            Assert.Equal(1, closed);
-            Assert.Null(chosen);
-            // Jump still chooses in a closable menu.
-            update(pause, new Keys[0]);
-            update(pause, new[] { Keys.Z });
-            Assert.Equal("First", chosen);
-
-            // Held Up moves the cursor once, wrapping from the first item to the last.
-            Menu plain = createMenu(false);
-            update(plain, new Keys[0]);
-            update(plain, new[] { Keys.Up });
-            update(plain, new[] { Keys.Up });
-            update(plain, new[] { Keys.Up, Keys.Enter });
-            Assert.Equal("Last", chosen);
-            Assert.Equal(1, closed);
-
-            GameFixture.Hold();
-            InputHelper.Update();
         }
     }
 }

@@ -14,8 +14,7 @@ namespace MegaManRipoff.MainGameClasses
         public virtual int Health
         {
             get { return _health; }
-            // Health can only be set up to the maximum.
-            set { _health = Math.Min(value, MaxHealth); }
+            set { _health = value; }
         }
         public virtual int MaxHealth
         {

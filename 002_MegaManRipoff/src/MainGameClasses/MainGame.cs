@@ -79,6 +79,10 @@ namespace MegaManRipoff.MainGameClasses
             MainGameLoader mainGameLoader = new MainGameLoader(Content.RootDirectory + "/Levels/");
             _levelLocations = mainGameLoader.LoadLevelLocations();
 
+            // A song of the screen before (game over, victory) would loop on and hold off the
+            // level's own track, which starts only when nothing plays.
+            MediaPlayer.Stop();
+
             _currentLevelIndex = 0;
             _level = CreateLevel(_currentLevelIndex);
             _level.Initialise();
