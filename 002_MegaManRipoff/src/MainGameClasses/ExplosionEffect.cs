@@ -34,10 +34,7 @@ namespace MegaManRipoff.MainGameClasses
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            Rectangle sourceRectangle = _animation.CurrentFrame.Item1;
-            Vector2 drawOffset = _animation.CurrentFrame.Item2;
-
-            spriteBatch.Draw(_texture, _position + drawOffset, sourceRectangle, Color.White);
+            DrawFrame(spriteBatch, _texture);
         }
     }
 }

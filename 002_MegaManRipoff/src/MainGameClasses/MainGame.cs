@@ -79,10 +79,6 @@ namespace MegaManRipoff.MainGameClasses
             MainGameLoader mainGameLoader = new MainGameLoader(Content.RootDirectory + "/Levels/");
             _levelLocations = mainGameLoader.LoadLevelLocations();
 
-            // A song of the screen before (game over, victory) would loop on and hold off the
-            // level's own track, which starts only when nothing plays.
-            MediaPlayer.Stop();
-
             _currentLevelIndex = 0;
             _level = CreateLevel(_currentLevelIndex);
             _level.Initialise();
@@ -131,6 +127,10 @@ namespace MegaManRipoff.MainGameClasses
         /// </summary>
         private Level CreateLevel(int index)
         {
+            // A song still playing (game over, the victory tune) is stopped, since the level turns
+            // repeating on and starts its own track only when nothing plays.
+            MediaPlayer.Stop();
+
             Level level = new LevelLoader(this, _levelLocations[index].Item1, _levelLocations[index].Item2).CreateLevel();
             level.OnQuit += new Quit(_level_OnQuit);
             return level;
@@ -145,10 +145,6 @@ namespace MegaManRipoff.MainGameClasses
 
             if (++_currentLevelIndex < _levelLocations.Count)
             {
-                // The victory tune is stopped here, since the new level turns repeating back on
-                // and would otherwise loop it.
-                MediaPlayer.Stop();
-
                 _level = CreateLevel(_currentLevelIndex);
                 _level.Initialise();
                 _level.LoadContent(Content);

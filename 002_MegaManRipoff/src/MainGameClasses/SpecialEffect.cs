@@ -49,6 +49,15 @@ namespace MegaManRipoff.MainGameClasses
         {
         }
 
+        /// <summary>
+        /// Draws the animation's current frame at the effect's position.
+        /// </summary>
+        protected void DrawFrame(SpriteBatch spriteBatch, Texture2D texture)
+        {
+            spriteBatch.Draw(texture, _position + _animation.CurrentFrame.Item2,
+                             _animation.CurrentFrame.Item1, Color.White);
+        }
+
         private void animation_OnAnimationEnd(object sender, EventArgs e)
         {
             _room.Remove(this);
