@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework;
 namespace ContraRipoff
 {
     /// <summary>
-    /// Health is capped at _maxHealth, which is never assigned here.
+    /// Health is capped at _maxHealth, which each enemy hands to the constructor.
     /// </summary>
     class Enemy : Entity
     {
@@ -18,9 +18,6 @@ namespace ContraRipoff
         Direction _currentDirection;
 
         int _health;
-        /// <summary>
-        /// Never assigned, so it keeps the int default of 0.
-        /// </summary>
         readonly int _maxHealth;
 
         int _damage;
@@ -38,9 +35,9 @@ namespace ContraRipoff
         }
 
 
-        public Enemy(Level level, Vector2 position) : base(level, position)
+        public Enemy(Level level, Vector2 position, int maxHealth) : base(level, position)
         {
-            // Sets health to 0, since _maxHealth is 0 here.
+            _maxHealth = maxHealth;
             _health = _maxHealth;
         }
     }

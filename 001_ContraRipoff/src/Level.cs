@@ -90,9 +90,7 @@ namespace ContraRipoff
 
             // Created before the Metool, whose base constructor adds it to this list.
             _entityList = new List<Entity>();
-            // The Metool is added twice: once by its own constructor and once here, so it is drawn
-            // twice.
-            _entityList.Add(new Metool(this, new Vector2(400, 150)));
+            new Metool(this, new Vector2(400, 150));
 
             _bulletList = new List<Bullet>();
             

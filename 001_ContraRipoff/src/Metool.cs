@@ -23,11 +23,11 @@ namespace ContraRipoff
         static Dictionary<State, Animation> _animationSet;
 
         /// <summary>
-        /// Hides Enemy's field; Enemy's Health and MaxHealth do not see this value.
+        /// Handed to Enemy's constructor as the maximum and starting health.
         /// </summary>
         static readonly int _maxHealth = 1;
 
-        public Metool(Level level, Vector2 position) : base(level, position)
+        public Metool(Level level, Vector2 position) : base(level, position, _maxHealth)
         {
         }
 

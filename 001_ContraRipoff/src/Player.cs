@@ -215,9 +215,8 @@ namespace ContraRipoff
             Vector2 movement = Vector2.Zero;
             float remainer = 1;
             bool cutFlag = false;
-            // Because remainer starts at 1 with a strict test, floor(|speed|)-1 pixels are
-            // stepped. At a speed of 6 the hero moves 5px; below 2 it does not move at all.
-            while (remainer < Math.Floor(Math.Abs(_speed.X)) && !cutFlag)
+            // floor(|speed|) pixels are stepped, so below 1 the hero does not move.
+            while (remainer <= Math.Floor(Math.Abs(_speed.X)) && !cutFlag)
             {
                 foreach (Tile tile in _level.TileList)
                 { 
@@ -244,11 +243,12 @@ namespace ContraRipoff
             //reset for vertical move
             remainer = 1;
             cutFlag = false;
-            while (remainer < Math.Floor(Math.Abs(_speed.Y)) && !cutFlag)
+            while (remainer <= Math.Floor(Math.Abs(_speed.Y)) && !cutFlag)
             {
                 foreach (Tile tile in _level.TileList)
                 {
-                    if ((Hitbox.Left < tile.Hitbox.Right && Hitbox.Right > tile.Hitbox.Left) &&
+                    // Shifted by this frame's horizontal steps, which are added only at the end.
+                    if ((Hitbox.Left + movement.X < tile.Hitbox.Right && Hitbox.Right + movement.X > tile.Hitbox.Left) &&
                         ((_speed.Y > 0 && Hitbox.Bottom + remainer > tile.Hitbox.Top && Hitbox.Top + remainer < tile.Hitbox.Top) ||
                         (_speed.Y < 0 && Hitbox.Top - remainer < tile.Hitbox.Bottom && Hitbox.Bottom - remainer > tile.Hitbox.Bottom)))
                     {

@@ -46,10 +46,24 @@ namespace ContraRipoff.Tests
         public void PlayerFallsOntoTheRowBelowAndStands()
         {
             Level level = StartLevel(new Vector2(100, 100));
+            // The Metool joins the entity list once, at its full health.
+            Metool metool = (Metool)Assert.Single(level.EntityList);
+            Assert.Equal(1, metool.Health);
 
             Assert.Equal(200, level.PlayerOne.Hitbox.Bottom);
             Run(level, 30);
             Assert.Equal(171, level.PlayerOne.Position.Y);
+
+            // Running right while falling past the row's left corner lands on the row, not in it.
+            level = new Level(new Vector2(50, 151), "Level1");
+            level.Initialise();
+            Hold(Keys.Right);
+            for (int i = 0; i < 40; i++)
+            {
+                level.Update(new GameTime());
+                Assert.DoesNotContain(level.TileList, tile => tile.Hitbox.Intersects(level.PlayerOne.Hitbox));
+            }
+            Assert.Equal(200, level.PlayerOne.Hitbox.Bottom);
         }
 
         [Fact]
