@@ -370,7 +370,7 @@ namespace MegaManRipoff.Tests
             Player.Position = new Vector2(gate.Area.Left + 350, gate.Area.Top + 100);
             Assert.True(RunUntil(() => _level.ActiveRooms.Count == 1 && _level.ActiveRooms[0] != gate, 200));
             _room = _level.ActiveRooms[0];
-            // Out of the blobs' way: on top of the room's left wall.
+            // At the room's left end, under the edge of the body, which hurts him.
             Player.Position = new Vector2(_room.Area.Left - 6, _room.Area.Top - 39);
 
             YellowDevil devil = _room.Entities.OfType<YellowDevil>().Single();
@@ -379,6 +379,8 @@ namespace MegaManRipoff.Tests
             int middle = _room.Area.Center.X;
             Assert.Equal(20, blobs.Count);
             Assert.All(blobs, blob => Assert.True(blob.Position.X < middle));
+            // Hard's blobs hit harder than Normal's 4.
+            Assert.All(blobs, blob => Assert.Equal(5, blob.Damage));
 
             // The frames on which a blob sets off: one at a time, 30 updates apart on Hard.
             List<int> departures = new List<int>();
@@ -388,6 +390,8 @@ namespace MegaManRipoff.Tests
             Assert.True(RunUntil(() =>
             {
                 frame++;
+                // Refilled, so he lives until the eye fires.
+                Player.Health = Player.MaxHealth;
                 foreach (YellowDevilBlob blob in blobs)
                 {
                     if (was[blob] == YellowDevilBlob.State.Formed && blob.CurrentState != YellowDevilBlob.State.Formed)
@@ -435,6 +439,25 @@ namespace MegaManRipoff.Tests
                 Assert.All(_room.SpecialEffects.OfType<PlayerDeathEffect>(), effect => Assert.True(view.Contains((Vector2)Get(effect, "_position"))));
             }
             Assert.InRange(_room.SpecialEffects.OfType<PlayerDeathEffect>().Count(), 1, 10);
+        }
+
+        [Fact]
+        public void DarkArea_DarkensTheViewWhileThePlayerCrossesIt_ThenFadesAndLeaves()
+        {
+            StartEmptyRoom(GameDifficulty.Normal);
+            DarkArea dark = Add(new DarkArea(_room, new Rectangle(100, 0, 100, 288)));
+            System.Collections.ICollection resources = (System.Collections.ICollection)Get(_fixture.Game.GraphicsDevice, "_resources");
+
+            Hold(Keys.Right);
+            Assert.True(RunUntil(() => (float)Get(dark, "_alpha") == 1.0f, 100));
+            // Every draw reuses one texture for the dimming colour.
+            int textures = resources.Count;
+            _fixture.Frames(10);
+            Assert.True(resources.Count <= textures);
+
+            Assert.True(RunUntil(() => Player.Hitbox.Left > 200, 100));
+            Hold();
+            Assert.True(RunUntil(() => !_room.Entities.Contains(dark), 110));
         }
         #endregion
     }

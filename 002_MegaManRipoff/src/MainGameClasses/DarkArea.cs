@@ -35,6 +35,8 @@ namespace MegaManRipoff.MainGameClasses
         private EnteringSide _enteringSide;
 
         private float _alpha;
+
+        private Texture2D _pixel;
         #endregion
 
         public DarkArea(Room room, Rectangle area)
@@ -118,11 +120,12 @@ namespace MegaManRipoff.MainGameClasses
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            // A new 1x1 texture is built on every draw to hold the current alpha.
-            Texture2D pixel = new Texture2D(spriteBatch.GraphicsDevice, 1, 1);
-            pixel.SetData(new Color[] { new Color(new Vector4(0.0f, 0.0f, 0.0f, _alpha)) });
+            // One 1x1 texture, built on the first draw, holds the current alpha.
+            if (_pixel == null)
+                _pixel = new Texture2D(spriteBatch.GraphicsDevice, 1, 1);
+            _pixel.SetData(new Color[] { new Color(new Vector4(0.0f, 0.0f, 0.0f, _alpha)) });
 
-            spriteBatch.Draw(pixel, _room.Camera.Area, Color.White);
+            spriteBatch.Draw(_pixel, _room.Camera.Area, Color.White);
         }
         #endregion
     }

@@ -326,7 +326,7 @@ namespace MegaManRipoff.MainGameClasses
             List<Tile> tilesList = new List<Tile>();
             // The file must exist at "<name>.room" in the level folder. A missing file throws
             // FileNotFoundException.
-            StreamReader streamReader = new StreamReader(roomPath);
+            using StreamReader streamReader = new StreamReader(roomPath);
             string lineOfCharacters;
             Vector2 nextTilePosition = Vector2.Zero;
             

@@ -65,7 +65,7 @@ namespace MegaManRipoff.MainGameClasses
 
                 // Holding L plays the sound with a random pan between -1 and 1.
                 if (UI.InputHelper.IsKeyHeld(Microsoft.Xna.Framework.Input.Keys.L))
-                    _laserSound.Play(1, (float)(new Random().NextDouble() * 2) - 1, 0);
+                    _laserSound.Play(1, 0, (float)(new Random().NextDouble() * 2) - 1);
                 else
                     _laserSound.Play();
 

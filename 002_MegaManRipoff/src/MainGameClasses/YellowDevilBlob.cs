@@ -134,7 +134,7 @@ namespace MegaManRipoff.MainGameClasses
                     _maxSpeed = 5.0f;
                     break;
                 case GameDifficulty.Hard:
-                    _setDamage = 3;
+                    _setDamage = 5;
                     _maxSpeed = 6.0f;
                     break;
             }
