@@ -52,7 +52,7 @@ namespace ContraRipoff
             Rectangle currentSourceRectangle = _animationSet[_currentState].CurrentFrame.Item1;
             Vector2 currentDrawOffset = _animationSet[_currentState].CurrentFrame.Item2;
 
-            spriteBatch.Draw(_texture, _position + new Vector2(currentDrawOffset.X, currentDrawOffset.Y), currentSourceRectangle, Color.White);
+            spriteBatch.Draw(_texture, _position + currentDrawOffset, currentSourceRectangle, Color.White);
         }
     }
 }

@@ -333,23 +333,19 @@ namespace ContraRipoff
             Rectangle currentSourceRectangle = _animationSet[_currentState].CurrentFrame.Item1;
             Vector2 currentDrawOffset = _animationSet[_currentState].CurrentFrame.Item2;
 
-            // flip is computed but not used.
-            int flip;
             SpriteEffects flipDir;
             if (_currentDirection == Direction.Right)
             {
-                flip = 1;
                 flipDir = SpriteEffects.None;
             }
             else
             {
-                flip = -1;
                 flipDir = SpriteEffects.FlipHorizontally;
             }
 
             // Flipping mirrors the source rect, but the offset and origin do not change, so a
             // left-facing sprite is not shifted.
-            spriteBatch.Draw(_texture, _position + new Vector2(currentDrawOffset.X, currentDrawOffset.Y), currentSourceRectangle, Color.White, 0f, Vector2.Zero, 1.0f, flipDir, 0);
+            spriteBatch.Draw(_texture, _position + currentDrawOffset, currentSourceRectangle, Color.White, 0f, Vector2.Zero, 1.0f, flipDir, 0);
         }
     }
 }

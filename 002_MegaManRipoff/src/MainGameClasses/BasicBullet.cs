@@ -78,7 +78,7 @@ namespace MegaManRipoff.MainGameClasses
             Rectangle sourceRectangle = _animation.CurrentFrame.Item1;
             Vector2 sourceOrigin = _animation.CurrentFrame.Item2;
 
-            spriteBatch.Draw(_texture, _position + new Vector2(sourceOrigin.X, sourceOrigin.Y),
+            spriteBatch.Draw(_texture, _position + sourceOrigin,
                              sourceRectangle, Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
         }
         #endregion

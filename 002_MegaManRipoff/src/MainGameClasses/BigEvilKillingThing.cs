@@ -53,7 +53,7 @@ namespace MegaManRipoff.MainGameClasses
             {
                 // This keeps the hitbox's bottom edge at the bottom of the camera view, since it
                 // sits half the view height below the focus point.
-                return new Vector2(this.Hitbox.Center.X, (float)(this.Hitbox.Bottom - _room.Camera.Area.Height / 2));
+                return new Vector2(this.Hitbox.Center.X, this.Hitbox.Bottom - _room.Camera.Area.Height / 2);
             }
         }
 
@@ -96,9 +96,8 @@ namespace MegaManRipoff.MainGameClasses
 
             if (Game1.DEBUG)
             {
-                // 0 * UnitY + 16 * UnitY is just (0, 16). This lines the debug frame up with the
-                // debug hitbox.
-                Animation debugAnimation = new Animation(new Tuple<Rectangle, Vector2, int>(new Rectangle(0, 0, 512, 96), 0 * Vector2.UnitY + 16 * Vector2.UnitY, 0), 0);
+                // The (0, 16) offset lines the debug frame up with the debug hitbox.
+                Animation debugAnimation = new Animation(new Tuple<Rectangle, Vector2, int>(new Rectangle(0, 0, 512, 96), new Vector2(0, 16), 0), 0);
                 _animationSet.Add(State.Moving, debugAnimation);
                 _animationSet.Add(State.Stopped, debugAnimation);
             }

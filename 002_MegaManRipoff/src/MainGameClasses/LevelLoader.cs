@@ -150,7 +150,7 @@ namespace MegaManRipoff.MainGameClasses
                 {
                     Background background = new Background();
                     string name = xmlReader.GetAttribute("name");
-                    backgrounds.Add(xmlReader.GetAttribute("name"), background);
+                    backgrounds.Add(name, background);
                     // Every Background is expected to have at least one BackgroundElement. The
                     // do-while reads the current element without checking that one was found.
                     xmlReader.ReadToFollowing("BackgroundElement");

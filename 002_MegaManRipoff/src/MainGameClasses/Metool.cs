@@ -383,7 +383,7 @@ namespace MegaManRipoff.MainGameClasses
                 else
                     spriteEffect = SpriteEffects.None;
                     
-                spriteBatch.Draw(_texture, _position + new Vector2(sourceOrigin.X, sourceOrigin.Y),
+                spriteBatch.Draw(_texture, _position + sourceOrigin,
                                  sourceRectangle, Color.White, 0, Vector2.Zero, 1,
                                  spriteEffect, 0.2f);
             }

@@ -145,7 +145,7 @@ namespace MegaManRipoff.MainGameClasses
         Rectangle source = _animation.CurrentFrame.Item1;
         Vector2 offset = _animation.CurrentFrame.Item2;
 
-        spriteBatch.Draw(_texture, _position + offset, new Rectangle?(source), Color.White, 0, Vector2.Zero, 1f, spriteEffect, 0f);
+        spriteBatch.Draw(_texture, _position + offset, source, Color.White, 0, Vector2.Zero, 1f, spriteEffect, 0f);
       }
     }
   }

@@ -738,7 +738,7 @@ namespace MegaManRipoff.MainGameClasses
             if (InputHelper.IsKeyPressed(Microsoft.Xna.Framework.Input.Keys.P))
             {
                 if (_room.PlayerOne.Equals(this))
-                    _room.Add(new Player(_level, _room, _position + new Vector2((float)32 * (int)_direction, 0)));
+                    _room.Add(new Player(_level, _room, _position + new Vector2(32 * (int)_direction, 0)));
             }
         }
         public override void Update(GameTime gameTime)

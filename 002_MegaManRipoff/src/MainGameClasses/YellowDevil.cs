@@ -113,7 +113,7 @@ namespace MegaManRipoff.MainGameClasses
             _random = new Random();
             Form();
 
-            BossIntroduction introduction = new BossIntroduction(_room, this);
+            new BossIntroduction(_room, this);
         }
 
         /// <summary>
@@ -534,9 +534,9 @@ namespace MegaManRipoff.MainGameClasses
                     flip = SpriteEffects.FlipHorizontally;
 
                 Rectangle sourceRectangle = _animationSet[_currentState].CurrentFrame.Item1;
-                Vector2 _drawOffset = _animationSet[_currentState].CurrentFrame.Item2;
+                Vector2 drawOffset = _animationSet[_currentState].CurrentFrame.Item2;
 
-                spriteBatch.Draw(_texture, _position + _drawOffset, sourceRectangle, Color.White, 0, Vector2.Zero, 1, flip, 0);
+                spriteBatch.Draw(_texture, _position + drawOffset, sourceRectangle, Color.White, 0, Vector2.Zero, 1, flip, 0);
             }
         }
         #endregion Update and Draw
