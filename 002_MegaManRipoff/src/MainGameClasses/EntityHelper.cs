@@ -112,7 +112,7 @@ namespace MegaManRipoff.MainGameClasses
     public static Vector2 InduceGravity(Vector2 speed)
     {
       // Gravity adds 0.6 to the downward speed every update, with no speed limit.
-      return new Vector2(speed.X, speed.Y + 0.6f);
+      return new Vector2(speed.X, speed.Y + Level.GRAVITY);
     }
 
     public static Tile VerticalCollision(Room room, Rectangle hitbox, ref Vector2 position, ref Vector2 speed, ref bool floor)

@@ -121,7 +121,7 @@ namespace MegaManRipoff.MainGameClasses
                     {
                         // With no hitbox attributes, the hitbox covers the whole 32x32 tile cell.
                         tuple = new Tuple<TileType, Point, Rectangle>(type, textureOffset,
-                            new Rectangle(0, 0, 32, 32));
+                            new Rectangle(0, 0, Tile.DEFAULT_WIDTH, Tile.DEFAULT_HEIGHT));
                     }
                     tileset.Add(tileChar, tuple);
                 } while (xmlReader.ReadToNextSibling("Tile"));
@@ -355,11 +355,11 @@ namespace MegaManRipoff.MainGameClasses
                         }
                     }
                     // Advance for the character of the next tile
-                    nextTilePosition.X += 32;
+                    nextTilePosition.X += Tile.DEFAULT_WIDTH;
                 }
                 // Advance for the next row of tiles
                 nextTilePosition.X = 0;
-                nextTilePosition.Y += 32;
+                nextTilePosition.Y += Tile.DEFAULT_HEIGHT;
             }
             return tilesList;
         }
@@ -424,10 +424,10 @@ namespace MegaManRipoff.MainGameClasses
                         roomPosition += new Vector2(width, 0);
                         break;
                     case NextRoomLocation.Down:
-                        // This places the next room below, with its left edge 512 pixels in from
-                        // this room's right edge. For example, width 1024 and height 480 move the
-                        // position by (512, 480).
-                        roomPosition += new Vector2(width - 512, height);
+                        // This places the next room below, with its left edge one view width (512
+                        // pixels) in from this room's right edge. For example, width 1024 and height
+                        // 480 move the position by (512, 480).
+                        roomPosition += new Vector2(width - Camera.ViewWidth, height);
                         break;
                     case NextRoomLocation.BottomRight:
                         previousWidth = width;

@@ -25,7 +25,7 @@ namespace MegaManRipoff.MainGameClasses
         public MainGameLoader(string levelsPath)
         {
             // The path is joined to the file name directly, so levelsPath must end in a separator.
-            if (!File.Exists(levelsPath + XmlName)) throw new Exception("The specified levels file \"" + levelsPath + @"levels.xml"" was not found."); 
+            if (!File.Exists(levelsPath + XmlName)) throw new Exception("The specified levels file \"" + levelsPath + XmlName + "\" was not found."); 
             _levelsPath = levelsPath;
         }
 

@@ -183,7 +183,7 @@ namespace MegaManRipoff.MainGameClasses
 
             if (_floor == false)
             {
-                _friction = 0.7f;
+                _friction = Tile.DEFAULT_FRICTION;
             }
             else
             {

@@ -12,9 +12,6 @@ namespace MegaManRipoff.MainGameClasses
     /// </summary>
     class PauseScreen
     {
-        private const int ViewWidth = 512;
-        private const int ViewHeight = 288;
-
         private const float OverlayOpacity = 0.5f;
 
         private readonly string _pauseText = "Pause";
@@ -62,9 +59,9 @@ namespace MegaManRipoff.MainGameClasses
         public void Draw(SpriteBatch spriteBatch)
         {
             // The overlay is tinted black, so the colour of its texture does not matter.
-            spriteBatch.Draw(_overlayTexture, new Rectangle(0, 0, ViewWidth, ViewHeight), Color.Black * OverlayOpacity);
+            spriteBatch.Draw(_overlayTexture, new Rectangle(0, 0, Camera.ViewWidth, Camera.ViewHeight), Color.Black * OverlayOpacity);
 
-            Vector2 pos = new Vector2(ViewWidth / 2 - _pauseFont.MeasureString(_pauseText).X / 2, 40);
+            Vector2 pos = new Vector2(Camera.ViewWidth / 2 - _pauseFont.MeasureString(_pauseText).X / 2, 40);
 
             // The black copy offset by one pixel acts as a drop shadow behind the white text.
             spriteBatch.DrawString(_pauseFont, _pauseText, pos + Vector2.One, Color.Black);
