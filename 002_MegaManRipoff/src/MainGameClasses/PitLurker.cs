@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using MegaManRipoff.UI;
-using Area = System.Tuple<Microsoft.Xna.Framework.Rectangle, Microsoft.Xna.Framework.Vector2, int>;
+using Frame = System.Tuple<Microsoft.Xna.Framework.Rectangle, Microsoft.Xna.Framework.Vector2, int>;
 
 namespace MegaManRipoff.MainGameClasses
 {
@@ -107,27 +107,27 @@ namespace MegaManRipoff.MainGameClasses
             Animation animation;
 
             // Waiting uses an empty frame, so nothing shows while the enemy hides in the pit.
-            animation = new Animation(new Area(Rectangle.Empty, Vector2.Zero, 0), 0);
+            animation = new Animation(new Frame(Rectangle.Empty, Vector2.Zero, 0), 0);
             _animationSet.Add(State.Waiting, animation);
 
             int animationFramerate;
 
             // Rising holds the first falling frame. The frame is 23 pixels wide and is shifted by
             // -11 so it is centred on the X position, which matches the hitbox.
-            animation = new Animation(new Area(new Rectangle(0, 0, 23, 32), new Vector2(-11, 0), 0), 0);
+            animation = new Animation(new Frame(new Rectangle(0, 0, 23, 32), new Vector2(-11, 0), 0), 0);
             _animationSet.Add(State.Rising, animation);
 
             // Eight frames of 23 pixels, laid out every 24 pixels across the sheet, so the last
             // one starts at x = 168.
             animationFramerate = 8;
-            animation = new Animation(new Area(new Rectangle(  0, 0, 23, 32), new Vector2(-11, 0), animationFramerate), 0);
-            animation.AddFrame(      new Area(new Rectangle( 24, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
-            animation.AddFrame(      new Area(new Rectangle( 48, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
-            animation.AddFrame(      new Area(new Rectangle( 72, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
-            animation.AddFrame(      new Area(new Rectangle( 96, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
-            animation.AddFrame(      new Area(new Rectangle(120, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
-            animation.AddFrame(      new Area(new Rectangle(144, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
-            animation.AddFrame(      new Area(new Rectangle(168, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
+            animation = new Animation(new Frame(new Rectangle(  0, 0, 23, 32), new Vector2(-11, 0), animationFramerate), 0);
+            animation.AddFrame(      new Frame(new Rectangle( 24, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
+            animation.AddFrame(      new Frame(new Rectangle( 48, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
+            animation.AddFrame(      new Frame(new Rectangle( 72, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
+            animation.AddFrame(      new Frame(new Rectangle( 96, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
+            animation.AddFrame(      new Frame(new Rectangle(120, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
+            animation.AddFrame(      new Frame(new Rectangle(144, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
+            animation.AddFrame(      new Frame(new Rectangle(168, 0, 23, 32), new Vector2(-11, 0), animationFramerate));
 
             _animationSet.Add(State.Falling, animation);
         }

@@ -170,14 +170,14 @@ namespace MegaManRipoff.MainGameClasses
             {
                 case Microsoft.Xna.Framework.GamerServices.GameDifficulty.Easy:
                     _maxHealth = 28;
-                    _hurtDuration = Player.ShootDuration;
+                    _hurtDuration = 20;
                     _invincibilityDuration = 90;
                     _numberOfBulletsMax = 3;
                     break;
                 case Microsoft.Xna.Framework.GamerServices.GameDifficulty.Hard:
                     _maxHealth = 14;
                     _hurtDuration = 30;
-                    _invincibilityDuration = Player.ShootDuration;
+                    _invincibilityDuration = 20;
                     _numberOfBulletsMax = 3;
                     break;
                 case Microsoft.Xna.Framework.GamerServices.GameDifficulty.Normal:
@@ -214,13 +214,11 @@ namespace MegaManRipoff.MainGameClasses
             runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(117, 107, 44, 38), new Vector2(-10, 1), 6));
             runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(170, 107, 34, 36), new Vector2(-7, 2), 4));
             runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(216, 107, 27, 37), new Vector2(1, 2), 3));
-            // SlideDuration (25) is used here as a frame width, so changing the slide length also
-            // changes this frame.
-            runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(253, 109, Player.SlideDuration, 35), new Vector2(2, 4), 3));
+            runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(253, 109, 25, 35), new Vector2(2, 4), 3));
             runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(293, 107, 26, 37), new Vector2(1, 2), 4));
             runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(334, 109, 37, 35), new Vector2(-5, 2), 6));
             runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(384, 107, 28, 37), new Vector2(-1, 2), 4));
-            runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(427, 109, Player.SlideDuration, 35), new Vector2(2, 4), 3));
+            runningAnim.AddFrame(new Tuple<Rectangle, Vector2, int>(new Rectangle(427, 109, 25, 35), new Vector2(2, 4), 3));
             _animationSet.Add(new Tuple<State, bool>(State.Running, false), runningAnim);
 
             Animation runningShootAnim = new Animation(new Tuple<Rectangle, Vector2, int>(new Rectangle(36, 159, 36, 37), new Vector2(1, 1), 3), 0);
@@ -356,9 +354,7 @@ namespace MegaManRipoff.MainGameClasses
                     // bullet_OnBulletRemove or a room change.
                     if (_numberOfBullets < _numberOfBulletsMax)
                     {
-                        // The bullet speed here is written as 6 rather than BulletSpeed; both must
-                        // change together to keep them equal.
-                        BasicBullet bullet = new BasicBullet(_room, new Vector2(Hitbox.Center.X + (18 * (int)_direction), Hitbox.Center.Y - 5), this, 1, new Vector2((int)_direction * 6, 0), true);
+                        BasicBullet bullet = new BasicBullet(_room, new Vector2(Hitbox.Center.X + (18 * (int)_direction), Hitbox.Center.Y - 5), this, 1, new Vector2((int)_direction * BulletSpeed, 0), true);
                         _room.Add(bullet);
                         _shootTimer = Player.ShootDuration;
                         _numberOfBullets++;
@@ -533,7 +529,7 @@ namespace MegaManRipoff.MainGameClasses
                 {
                     // Scrolling only starts when the player is the camera focus and no scroll is
                     // already running, so the scroll-finish handler is added once per transition.
-                    _room.Camera.StartScrolling(ScrollDirection.Right, 60);
+                    _room.Camera.StartScrolling(ScrollDirection.Right, Level.SCROLL_DURATION);
                     // Invincibility is cleared so the player does not keep flashing into the next
                     // room.
                     _invincibiltyTimer = 0;
@@ -562,7 +558,7 @@ namespace MegaManRipoff.MainGameClasses
             if (Hitbox.Bottom >= _room.Camera.Area.Bottom && _room.NextRoomLocation == NextRoomLocation.Down
                     && _room.Camera.Focus == this && !_room.Camera.IsScrolling)
             {
-                _room.Camera.StartScrolling(ScrollDirection.Down, 60);
+                _room.Camera.StartScrolling(ScrollDirection.Down, Level.SCROLL_DURATION);
                 _invincibiltyTimer = 0;
                 _room.Camera.OnScrollFinish += new ScrollFinish(GameCamera_OnScrollFinish);
             }
