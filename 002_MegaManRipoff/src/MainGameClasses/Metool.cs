@@ -230,26 +230,26 @@ namespace MegaManRipoff.MainGameClasses
             {
                 _currentState = State.Shooting;
 
-                int y = 00;
+                int angle = 00;
 
                 // Angles are in degrees, with 0 pointing right. Adding 180 mirrors the spread so
                 // that it faces left.
                 if (_direction == Direction.Left)
                 {
-                    y = 180;
+                    angle = 180;
                 }
 
                 _room.Add(new BasicBullet(_room, new Vector2(_position.X + 10, _position.Y + 10),
-                                          this, _bulletDamage, EntityHelper.RadialToVector(_bulletSpeed, MathHelper.ToRadians(00 + y)), false));
+                                          this, _bulletDamage, EntityHelper.RadialToVector(_bulletSpeed, MathHelper.ToRadians(00 + angle)), false));
 
                 // The extra shots sit 45 degrees either side of the main one, since 315 is the
                 // same as -45.
                 if (_bulletTriple)
                 {
                     _room.Add(new BasicBullet(_room, new Vector2(_position.X + 10, _position.Y + 10),
-                                              this, _bulletDamage, EntityHelper.RadialToVector(_bulletSpeed, MathHelper.ToRadians(45 + y)), false));
+                                              this, _bulletDamage, EntityHelper.RadialToVector(_bulletSpeed, MathHelper.ToRadians(45 + angle)), false));
                     _room.Add(new BasicBullet(_room, new Vector2(_position.X + 10, _position.Y + 10),
-                                              this, _bulletDamage, EntityHelper.RadialToVector(_bulletSpeed, MathHelper.ToRadians(315 + y)), false));
+                                              this, _bulletDamage, EntityHelper.RadialToVector(_bulletSpeed, MathHelper.ToRadians(315 + angle)), false));
                 }
 
                 ShootSound.Play();
