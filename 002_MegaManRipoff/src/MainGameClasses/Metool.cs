@@ -368,25 +368,7 @@ namespace MegaManRipoff.MainGameClasses
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            // Skips drawing on alternate pairs of frames while invincible, which makes the sprite
-            // flicker.
-            if (_invincibiltyTimer / 2 % 2 == 0)
-            {
-                Rectangle sourceRectangle = _animationSet[_currentState].CurrentFrame.Item1;
-                Vector2 sourceOrigin = _animationSet[_currentState].CurrentFrame.Item2;
-
-                SpriteEffects spriteEffect;
-
-                // The sheet faces left, so facing right needs the flip.
-                if (_direction == Direction.Right)
-                    spriteEffect = SpriteEffects.FlipHorizontally;
-                else
-                    spriteEffect = SpriteEffects.None;
-                    
-                spriteBatch.Draw(_texture, _position + sourceOrigin,
-                                 sourceRectangle, Color.White, 0, Vector2.Zero, 1,
-                                 spriteEffect, 0.2f);
-            }
+            DrawFrame(spriteBatch, _texture, _animationSet[_currentState], 0.2f);
         }
         #endregion
     }
